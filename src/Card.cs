@@ -14,10 +14,8 @@ public class Card : MonoBehaviour
 	{
 		Transform child = transform.Find("top");
 		
-        // Random.value can return exactly 1, which would make the index equal to Length and fall
-        // outside the array; with 4 materials, 0.999 gives index 3.
-        int materialId = (int)(materials.Length * UnityEngine.Random.value);
-        int textIdx = (int)(textures.Length * UnityEngine.Random.value);
+        int materialId = UnityEngine.Random.Range(0, materials.Length);
+        int textIdx = UnityEngine.Random.Range(0, textures.Length);
 
         child.renderer.material = materials[materialId];
         child.renderer.material.mainTexture = textures[textIdx];

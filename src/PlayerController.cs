@@ -70,7 +70,7 @@ public class PlayerController : MonoBehaviour
                     // forward depth at full size, so a straight upward swipe sends the card up and
                     // away.
                     direction = new Vector3(finalPosition.x - initialPosition.x, (finalPosition.y - initialPosition.y) * 0.7f, finalPosition.y - initialPosition.y);
-                    if (direction.magnitude * ratio> 20)
+                    if (direction.magnitude > 20 * ratio)
                         Shoot();
                 }
             }

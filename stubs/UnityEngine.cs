@@ -197,6 +197,7 @@ namespace UnityEngine
     {
         static readonly System.Random random = new System.Random();
         public static float value => (float)random.NextDouble();
+        public static int Range(int min, int max) => random.Next(min, max);
     }
 
     public class GUIStyleState { public Color textColor; }

@@ -168,6 +168,18 @@ public class GameTests
     }
 
     [Fact]
+    public void SwipeThresholdScalesWithTheScreenHeight()
+    {
+        Play("wait 3", "tap " + easy, "wait 3");
+        Screen.width = 1280;
+        Screen.height = 720;
+        Play("swipe 600 300 610 300");
+        Assert.True(Cards[0].rigidbody.isKinematic);
+        Play("swipe 600 300 620 300");
+        Assert.False(Cards[0].rigidbody.isKinematic);
+    }
+
+    [Fact]
     public void CreditsOpenTheStudioAddressAndEscapeGoesBack()
     {
         Play("wait 3", "tap " + credits);
