@@ -56,7 +56,7 @@ public static class Program
         {
             Engine.screen.ForEach(Console.WriteLine);
             foreach (Renderer shown in Object.FindObjectsOfType<Renderer>())
-                Console.WriteLine($"{shown.gameObject.name} at {shown.transform.position} z {shown.transform.rotation.eulerAngles.z} {shown.material?.name} {shown.material?.mainTexture?.name}");
+                Console.WriteLine($"{shown.gameObject.name} at {shown.transform.position} z {shown.transform.rotation.eulerAngles.z} {shown.material?.name} {shown.material?.mainTexture?.name}".TrimEnd());
         }
         else
         {
