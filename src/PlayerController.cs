@@ -45,7 +45,7 @@ public class PlayerController : MonoBehaviour
 		StartCoroutine_Auto(Reset());
 	}
 	
-	public virtual void FixedUpdate()
+	public virtual void Update()
 	{
 		InputControl();
 	}
