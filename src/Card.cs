@@ -78,8 +78,8 @@ public class Card : MonoBehaviour
             	if(Settings.soundEnabled)
             	{
            		  GameObject obj = GameObject.Find("Score");
-	       		  Score var_score = (Score)obj.GetComponent(typeof(Score));
-	       		  var_score.PlayScore();
+	       		  Score scoreScript = (Score)obj.GetComponent(typeof(Score));
+	       		  scoreScript.PlayScore();
             	}
 	       		Destroy(gameObject);
 	       	}

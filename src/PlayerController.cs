@@ -85,16 +85,16 @@ public class PlayerController : MonoBehaviour
                 tocado.y = Screen.height - tocado.y;
                 // Back to Menu
 
-                Rect fMenu = new Rect(0, Screen.height - Screen.height / 5, Screen.width / 2, Screen.height / 5);
-                Rect bMenu = new Rect(Screen.width / 2, Screen.height - Screen.height / 5, Screen.width / 2, Screen.height / 5);
+                Rect soundRect = new Rect(0, Screen.height - Screen.height / 5, Screen.width / 2, Screen.height / 5);
+                Rect mainMenuRect = new Rect(Screen.width / 2, Screen.height - Screen.height / 5, Screen.width / 2, Screen.height / 5);
 
                 if (mainMenuActive)
                 {
-                    if (fMenu.Contains(tocado))
+                    if (soundRect.Contains(tocado))
                     {
                         Settings.soundEnabled = !Settings.soundEnabled;
                     }
-                    else if (bMenu.Contains(tocado))
+                    else if (mainMenuRect.Contains(tocado))
                     {
                     	Application.LoadLevel("main");
         				AdvertisementHandler.HideAds();

@@ -65,9 +65,9 @@ public class Score : MonoBehaviour
 	public virtual void OnGUI()
 	{
 		float ratio = Screen.width / 1920f;
-		Rect f = new Rect(0, 200 * ratio, 310 * ratio, 310 * ratio);
+		Rect scoreRect = new Rect(0, 200 * ratio, 310 * ratio, 310 * ratio);
 
-		GUI.DrawTexture(f, bgScore);
+		GUI.DrawTexture(scoreRect, bgScore);
 		
 		GUIStyle myStyle = new GUIStyle();
 		myStyle.fontSize = (int)(50 * ratio);
