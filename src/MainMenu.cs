@@ -211,47 +211,47 @@ public class MainMenu : MonoBehaviour
 	        // A pressed button is drawn at half opacity; GUI.color is carried into each step, so
 	        // every draw must set its own alpha.
 	        float alpha = (pressedButton != 1 ? 1f : 0.5f);
-	        Color oldColor = GUI.color;
-	        oldColor.a = alpha;
-	        GUI.color = oldColor;
+	        Color color = GUI.color;
+	        color.a = alpha;
+	        GUI.color = color;
 	        GUI.DrawTexture(easy, bgEasy);
 	        alpha = (pressedButton != 2 ? 1f : 0.5f);
-	        Color oldColor2 = GUI.color;
-	        oldColor2.a = alpha;
-	        GUI.color = oldColor2;
+	        color = GUI.color;
+	        color.a = alpha;
+	        GUI.color = color;
 	        GUI.DrawTexture(medium, bgMedium);
 	        alpha = (pressedButton != 3 ? 1f : 0.5f);
-	        Color oldColor3 = GUI.color;
-	        oldColor3.a = alpha;
-	        GUI.color = oldColor3;
+	        color = GUI.color;
+	        color.a = alpha;
+	        GUI.color = color;
 	        GUI.DrawTexture(hard, bgHard);
 	        alpha = (pressedButton != 4 ? 1f : 0.5f);
-	        Color oldColor4 = GUI.color;
-	        oldColor4.a = alpha;
-	        GUI.color = oldColor4;
+	        color = GUI.color;
+	        color.a = alpha;
+	        GUI.color = color;
 	        GUI.DrawTexture(credits, bgCredits);
 
 	        alpha = (pressedButton != 7 ? 1f : 0.5f);
-	        Color oldColor5 = GUI.color;
-	        oldColor5.a = alpha;
-	        GUI.color = oldColor5;
+	        color = GUI.color;
+	        color.a = alpha;
+	        GUI.color = color;
 	        GUI.DrawTexture(exit, bgExit);
 	        // The sound on and sound off rects overlap; only the image for the current state is
 	        // drawn.
 	        if (Settings.soundEnabled)
 	        {
 	            alpha = (pressedButton != 5 ? 1f : 0.5f);
-	            Color oldColor6 = GUI.color;
-	            oldColor6.a = alpha;
-	            GUI.color = oldColor6;
+	            color = GUI.color;
+	            color.a = alpha;
+	            GUI.color = color;
 	            GUI.DrawTexture(soundOn, bgSoundOn); ;
 	        }
 	        else
 	        {
 	            alpha = (pressedButton != 6 ? 1f : 0.5f);
-	            Color oldColor7 = GUI.color;
-	            oldColor7.a = alpha;
-	            GUI.color = oldColor7;
+	            color = GUI.color;
+	            color.a = alpha;
+	            GUI.color = color;
 	            GUI.DrawTexture(soundOff, bgSoundOff);
 	        }
     	}
