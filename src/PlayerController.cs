@@ -191,14 +191,10 @@ public class PlayerController : MonoBehaviour
 	public virtual System.Collections.IEnumerator Reset ()
 	{
 		yield return new WaitForSeconds (3);
-		GameObject newCard = null;
+		atualCard = (GameObject)Instantiate (card, position.position, position.rotation);
 		
-		newCard = (GameObject)Instantiate (card, position.position, position.rotation);
-		atualCard = newCard;
-		
-		int angle = 0;
 		Vector3 euler = arrow.transform.rotation.eulerAngles;
-		euler.z = angle;
+		euler.z = 0;
 		arrow.transform.rotation = Quaternion.Euler (euler);
 		
 		// Wind is a uniform value between -maxWin and +maxWin, chosen again for each new card.
